@@ -1,0 +1,4 @@
+public interface iDamageable
+{
+    void Damage(float damage);
+}
