@@ -118,6 +118,9 @@ public class Jobs
         scene = Started(gun => gun.currentAmmo = 0);
         scene.Line("Mouse0");
         Assert.Equal((50, "0 / 8", false), (scene.targetScript.health, scene.ammoCounter.text, scene.gunData.bulletInChamber));
+        scene.Line("");
+        scene.Line("Mouse0"); // with the chamber empty
+        Assert.Equal((50, false), (scene.targetScript.health, scene.bullet.enabled));
     }
 
     [Fact]

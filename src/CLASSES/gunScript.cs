@@ -53,11 +53,6 @@ public class gunScript : MonoBehaviour
     {
         if (canShoot())
         {
-            if (Physics.Raycast(barrelRaycast.position, transform.forward, out RaycastHit hit, gunData.maxDistance))
-            {
-                targetHit(hit);
-            }
-
             if ((gunData.currentAmmo > 0) && (gunData.bulletInChamber == true))
             {
                 Debug.Log("Shot1");
@@ -66,6 +61,10 @@ public class gunScript : MonoBehaviour
                 gunAnimator.SetTrigger(shootAnim);
 
                 gunData.currentAmmo--;
+                if (Physics.Raycast(barrelRaycast.position, transform.forward, out RaycastHit hit, gunData.maxDistance))
+                {
+                    targetHit(hit);
+                }
             }
             else if ((gunData.currentAmmo == 0) && (gunData.bulletInChamber == true))
             {
@@ -75,6 +74,10 @@ public class gunScript : MonoBehaviour
 
                 gunAnimator.SetTrigger(shootAnim);
                 gunData.bulletInChamber = false;
+                if (Physics.Raycast(barrelRaycast.position, transform.forward, out RaycastHit hit, gunData.maxDistance))
+                {
+                    targetHit(hit);
+                }
             }
             else
             {
