@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 var scene = new Scene();
 scene.Start();
 Console.WriteLine($"cursor: {Cursor.lockState}, visible: {Cursor.visible}");
-for (string? line; (line = Console.ReadLine()) != null;)
+for (string line; (line = Console.ReadLine()) != null;)
     if (scene.Line(line)) Console.WriteLine(scene.State());
 
 public class Scene
@@ -77,10 +77,10 @@ public class Scene
         targetBody = target.gameObject.AddComponent<Rigidbody>();
     }
 
-    static Transform Make(string name, Transform? parent, Vector3 localPosition)
+    static Transform Make(string name, Transform parent, Vector3 localPosition)
     {
         var transform = new GameObject(name).transform;
-        (transform.parent, transform.localPosition) = (parent!, localPosition);
+        (transform.parent, transform.localPosition) = (parent, localPosition);
         return transform;
     }
 
@@ -93,7 +93,7 @@ public class Scene
 
     // A [SerializeField] private field, set as Unity's loader sets it.
     static void Set(object script, string field, object value) =>
-        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic)!.SetValue(script, value);
+        script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(script, value);
 
     static void Send(string message)
     {

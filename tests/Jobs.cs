@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 // One test a job, through the scene that example/ builds and its frame loop.
 public class Jobs
 {
-    static Scene Started(Action<GunData>? inspector = null)
+    static Scene Started(Action<GunData> inspector = null)
     {
         var scene = new Scene();
         inspector?.Invoke(scene.gunData);
