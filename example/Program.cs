@@ -17,7 +17,7 @@ public class Scene
     const int GroundLayer = 8;
 
     public readonly GunData gunData = ScriptableObject.CreateInstance<GunData>();
-    public readonly Transform player, orientation, cameraPos, cameraHolder, cam, weaponHolder, gun, target;
+    public readonly Transform player, orientation, cameraPos, cameraHolder, cam, weaponHolder, gun;
     public readonly Rigidbody playerBody, targetBody;
     public readonly playerController controller;
     public readonly gunScript gunScript;
@@ -71,7 +71,7 @@ public class Scene
         var ramp = Make("Ramp", null, new Vector3(10, 0, 10));
         ramp.localRotation = Quaternion.Euler(-20, 0, 0);
         Box(ramp, new Vector3(4, 0.2f, 10)).gameObject.layer = GroundLayer;
-        target = Make("Target", null, new Vector3(0, 1.5f, 10));
+        var target = Make("Target", null, new Vector3(0, 1.5f, 10));
         Box(target, new Vector3(2, 2, 1));
         targetScript = target.gameObject.AddComponent<Target>();
         targetBody = target.gameObject.AddComponent<Rigidbody>();

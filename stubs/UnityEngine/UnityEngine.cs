@@ -283,7 +283,7 @@ public static class Physics
 
     public static bool CheckSphere(Vector3 position, float radius, int layerMask) =>
         Object.FindObjectsOfType<BoxCollider>().Any(box => (layerMask & 1 << box.gameObject.layer) != 0
-            && N.Vector3.Distance(N.Vector3.Clamp(box.Local(position), -box.half, box.half), box.Local(position)) <= radius);
+            && box.Local(position) is var centre && N.Vector3.Distance(N.Vector3.Clamp(centre, -box.half, box.half), centre) <= radius);
 
     // Each rigidbody is slowed by its drag and moves by its velocity.
     public static void Simulate(float step)
