@@ -155,6 +155,11 @@ public class Jobs
         Assert.Equal((6, true), (scene.gunData.currentAmmo, scene.animator.bools["Rack slide"]));
         scene.Line("");
         Assert.Equal((true, false, "7 / 8"), (scene.gunData.bulletInChamber, scene.animator.bools["Rack slide"], scene.ammoCounter.text));
+
+        scene = Started(gun => (gun.currentAmmo, gun.bulletInChamber) = (0, false)); // an empty magazine
+        scene.Line("R");
+        scene.Line("");
+        Assert.Equal((0, false), (scene.gunData.currentAmmo, scene.gunData.bulletInChamber));
     }
 
     [Fact]
@@ -166,6 +171,9 @@ public class Jobs
         Assert.True(scene.animator.bools["Sighting"]);
         Near(Vector3.Lerp(rest, scene.gunData.sightingPos, 0.12f / 0.25f), scene.gun.localPosition, 0.001f);
         scene.Line("Mouse1 *7");
+        Near(scene.gunData.sightingPos, scene.gun.localPosition, 0.0001f);
+        scene.Line("*5");
+        scene.Line("Mouse1 *14"); // aiming again before the gun is back
         Near(scene.gunData.sightingPos, scene.gun.localPosition, 0.0001f);
         scene.Line("*14");
         Assert.False(scene.animator.bools["Sighting"]);

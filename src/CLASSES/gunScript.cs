@@ -178,7 +178,7 @@ public class gunScript : MonoBehaviour
 
 
         //sliding
-        if (Input.GetKeyDown(slideKey) && canShoot())
+        if (Input.GetKeyDown(slideKey) && canShoot() && gunData.currentAmmo > 0)
         {
             gunData.bulletInChamber = false;
 
@@ -186,7 +186,7 @@ public class gunScript : MonoBehaviour
 
             gunAnimator.SetBool(slideAnim, true);
         }
-        else if (Input.GetKeyUp(slideKey) && canShoot())
+        else if (Input.GetKeyUp(slideKey) && canShoot() && gunAnimator.GetBool(slideAnim))
         {
             gunData.bulletInChamber = true;
 

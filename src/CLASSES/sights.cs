@@ -44,6 +44,7 @@ public class Sights : MonoBehaviour
     {
         timeStartedLerping = Time.time;
         startLerpAim = true;
+        stopLerpAim = false;
     }
 
     public void exitAim()

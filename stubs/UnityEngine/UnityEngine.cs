@@ -326,6 +326,7 @@ public class Animator : Component
 
     public void SetTrigger(int id) => triggers.Add(names[id]);
     public void SetBool(int id, bool value) => bools[names[id]] = value;
+    public bool GetBool(int id) => bools.GetValueOrDefault(names[id]);
 
     // host: whether the trigger was set, clearing it as the animation that it starts does
     public bool ConsumeTrigger(string name) => triggers.Remove(name);
