@@ -18,7 +18,7 @@ public class Sights : MonoBehaviour
 
     private void Start()
     {
-        currentPos = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
+        currentPos = transform.localPosition;
         newPos = gunData.sightingPos;
 
         currentRot = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);

@@ -6,7 +6,7 @@ public class playerController : MonoBehaviour
     [Header("Camera Controller")]
     public float sensX = 250f;
     public float sensY = 200f;
-    float sensMultipler = 0.01f;
+    float sensMultiplier = 0.01f;
     public Transform cam;
     float mouseX;
     float mouseY;
@@ -131,8 +131,8 @@ public class playerController : MonoBehaviour
         mouseY = Input.GetAxisRaw("Mouse Y");
 
         //setting the yRotation & xRotation of the player.
-        yRotation += mouseX * sensX * sensMultipler;
-        xRotation -= mouseY * sensY * sensMultipler;
+        yRotation += mouseX * sensX * sensMultiplier;
+        xRotation -= mouseY * sensY * sensMultiplier;
 
         //clamping the rotation so looking up/down doesn't go past 90
         xRotation = Mathf.Clamp(xRotation, -90f, 90f);
